@@ -807,7 +807,7 @@ namespace SytaVex
 
         void UpdatePlaying()
         {
-            if (game.status == Game.Status.Start)
+            if (game.status == Game.Status.Waiting)
             {
                 // Only an exact match starts the game. The count must reach nbPlayers, which
                 // LoadLevel may have lowered to the number of chunks.

@@ -110,21 +110,28 @@ namespace SytaVexHost
             }
         }
 
+        /// <summary>The ad module's object: Config in dev mode, Ads and Utils wired, then activated.</summary>
+        public static SytaVex.GameUtils.Utils BuildAdModule()
+        {
+            GameObject module = new GameObject("GameUtils");
+            module.SetActive(false);
+            Config config = module.AddComponent<Config>();
+            config.isDevMode = true;
+            config.gameKey = "sytavex";
+            SytaVex.GameUtils.Utils utils = module.AddComponent<SytaVex.GameUtils.Utils>();
+            utils.config = config;
+            utils.ads = module.AddComponent<Ads>();
+            module.SetActive(true);
+            return utils;
+        }
+
         static int RunAd()
         {
             using (AdServer server = new AdServer(3000))
             {
                 server.Start();
-                GameObject module = new GameObject("GameUtils");
-                module.SetActive(false);
-                Config config = module.AddComponent<Config>();
-                config.isDevMode = true;
-                config.gameKey = "sytavex";
-                Ads ads = module.AddComponent<Ads>();
-                SytaVex.GameUtils.Utils utils = module.AddComponent<SytaVex.GameUtils.Utils>();
-                utils.config = config;
-                utils.ads = ads;
-                module.SetActive(true);
+                SytaVex.GameUtils.Utils utils = BuildAdModule();
+                Ads ads = utils.ads;
                 Engine.Step(FRAME);
 
                 bool answered = false;
@@ -148,9 +155,9 @@ namespace SytaVexHost
                     Thread.Sleep(10);
                 }
                 Console.WriteLine("Server received:");
-                foreach (string query in server.Queries.ToArray())
+                lock (server.Queries)
                 {
-                    Console.WriteLine("  " + query);
+                    server.Queries.ForEach(query => Console.WriteLine("  " + query));
                 }
                 return ads.ad == null ? 1 : 0;
             }

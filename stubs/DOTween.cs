@@ -7,7 +7,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { FastBeyond360 }
 
     public class Tween
     {
@@ -78,18 +78,10 @@ namespace DG.Tweening
             return new Tween(target, duration, (_, t) => target.localPosition = Lerp(start, endValue, t));
         }
 
-        public static Tween DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) {
+        /// <summary>FastBeyond360: the Euler angles run straight from their start to the target, past 360.</summary>
+        public static Tween DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode) {
             Vector3 start = target.eulerAngles;
-            Vector3 end = endValue;
-            if (mode == RotateMode.Fast) {
-                // The shortest way round on each axis.
-                end = new Vector3(start.x + Shortest(start.x, end.x), start.y + Shortest(start.y, end.y), start.z + Shortest(start.z, end.z));
-            }
-            return new Tween(target, duration, (_, t) => target.eulerAngles = Lerp(start, end, t));
-        }
-
-        static float Shortest(float from, float to) {
-            return ((to - from) % 360 + 540) % 360 - 180;
+            return new Tween(target, duration, (_, t) => target.eulerAngles = Lerp(start, endValue, t));
         }
 
         public static Tween DOScale(this Transform target, float endValue, float duration) {

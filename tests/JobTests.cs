@@ -96,19 +96,13 @@ namespace SytaVex.Tests
             GameScene scene = Round.Playing(4);
             IA[] ias = scene.game.GetIas();
             IA target = ias[0];
-            Round.DriveToward(scene, Center);
-            Assert.True(Round.Until(() => {
-                float angle = scene.player.angle * Mathf.Deg2Rad;
-                target.transform.position = scene.player.transform.position + new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle)) * 3;
-                return target.hp < APlayer.MAX_HP;
-            }, 2));
+            Assert.True(Round.HitWithBall(scene, target));
             Assert.Equal(950, target.hp);
             Assert.Equal(0.22f, scene.player.projectilSize, 3);
             Assert.Equal(Color.white, Round.Body(target).color);
             Round.Run(0.15f);
             Assert.Equal(target.color, Round.Body(target).color);
 
-            FingersScript.Instance.FingerUp();
             Round.Run(0.1f);
             Vector3 start = scene.player.transform.position;
             ias[1].transform.position = start + new Vector3(0.9f, 0, 0);

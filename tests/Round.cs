@@ -56,6 +56,20 @@ namespace SytaVex.Tests
             FingersScript.Instance.FingerMove(from.x - point.x, from.z - point.z);
         }
 
+        /// <summary>Drives the player and keeps the target 3 units ahead of it until a ball hits it.</summary>
+        public static bool HitWithBall(GameScene scene, APlayer target)
+        {
+            float hp = target.hp;
+            DriveToward(scene, new Vector3(15, 0.1f, 15));
+            bool hit = Until(() => {
+                float angle = scene.player.angle * Mathf.Deg2Rad;
+                target.transform.position = scene.player.transform.position + new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle)) * 3;
+                return target.hp < hp;
+            }, 2);
+            FingersScript.Instance.FingerUp();
+            return hit;
+        }
+
         /// <summary>Puts a vehicle beside the floor, where it falls.</summary>
         public static void Drop(APlayer player)
         {

@@ -1,0 +1,80 @@
+using System.Threading;
+using AdServerStandIn;
+using SytaVex.GameUtils;
+using SytaVexHost;
+using UnityEngine;
+using Xunit;
+
+namespace SytaVex.Tests
+{
+    /// <summary>The cross-promotion ad module in dev mode, against the ad server stand-in.</summary>
+    public class AdModuleTests
+    {
+        static AdJson Request(GameUtils.Utils utils)
+        {
+            AdJson answer = null;
+            bool answered = false;
+            utils.RequestAd(ad => { answer = ad; answered = true; });
+            for (int i = 0; i < 500 && !answered; i++)
+            {
+                Thread.Sleep(10);
+                Engine.Step(Program.FRAME);
+            }
+            Assert.True(answered);
+            return answer;
+        }
+
+        [Fact]
+        public void RequestHandsTheDecodedAdToTheCallback()
+        {
+            Engine.Reset();
+            using (AdServer server = new AdServer())
+            {
+                server.Start();
+                AdJson ad = Request(Program.BuildAdModule());
+                Assert.NotNull(ad);
+                Assert.False(string.IsNullOrEmpty(ad.name));
+                Assert.False(string.IsNullOrEmpty(ad.game_key));
+                Assert.StartsWith("https://", ad.link);
+                Assert.True(ad.game_id > 0 && ad.video_id > 0);
+            }
+        }
+
+        [Fact]
+        public void DisplayAndClickCarryThePlatformTheKeysAndTheAd()
+        {
+            Engine.Reset();
+            using (AdServer server = new AdServer())
+            {
+                server.Start();
+                GameUtils.Utils utils = Program.BuildAdModule();
+                utils.ads.ad = Request(utils);
+                utils.DisplayAd();
+                utils.ClickAd();
+                for (int i = 0; i < 500 && server.Queries.Count < 3; i++)
+                {
+                    Thread.Sleep(10);
+                }
+                AdJson ad = utils.ads.ad;
+                string[] expected = {
+                    "platform=0", "current_game_key=sytavex", "device_key=" + SystemInfo.deviceUniqueIdentifier,
+                    "&game_key=" + ad.game_key, "game_id=" + ad.game_id, "device_id=" + ad.device_id, "video_id=" + ad.video_id
+                };
+                lock (server.Queries)
+                {
+                    Assert.Equal(3, server.Queries.Count);
+                    Assert.StartsWith("/v1/ads/display?", server.Queries[1]);
+                    Assert.StartsWith("/v1/ads/click?", server.Queries[2]);
+                    Assert.All(server.Queries.GetRange(1, 2), q => Assert.All(expected, e => Assert.Contains(e, q)));
+                }
+            }
+        }
+
+        [Fact]
+        public void WithNoServerTheCallbackGetsNull()
+        {
+            Engine.Reset();
+            Assert.Null(Request(Program.BuildAdModule()));
+        }
+    }
+}

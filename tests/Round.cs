@@ -19,7 +19,10 @@ namespace SytaVex.Tests
         {
             Engine.Reset();
             UnityEngine.Random.InitState(seed);
-            PlayerPrefs.SetInt("level", level);
+            if (level > 1)
+            {
+                PlayerPrefs.SetInt("level", level);
+            }
             saved?.Invoke();
             Log = new StringWriter();
             Console.SetOut(Log);

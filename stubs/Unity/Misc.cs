@@ -12,7 +12,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Engine.dt; } }
-        public static float time { get { return (float)Engine.now; } }
         public static int frameCount { get { return Engine.frame; } }
         public static float realtimeSinceStartup { get { return (float)Engine.now; } }
     }
@@ -20,7 +19,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("WARNING: " + message); }
         public static void LogError(object message) { Console.WriteLine("ERROR: " + message); }
     }
 

@@ -20,7 +20,7 @@ namespace UnityEngine
         internal Vector3 c, half;
         internal float r;
 
-        public Rigidbody attachedRigidbody {
+        internal Rigidbody attachedRigidbody {
             get {
                 for (Transform t = transform; t != null; t = t.parent) { Rigidbody rb = t.GetComponent<Rigidbody>(); if (rb != null) return rb; }
                 return null;
@@ -80,7 +80,6 @@ namespace UnityEngine
         public GameObject gameObject;
         public Transform transform;
         public Collider collider;
-        public Rigidbody rigidbody;
         public ContactPoint[] contacts;
     }
 
@@ -159,7 +158,7 @@ namespace UnityEngine
         }
 
         static Collision Hit(Collider other, Vector3 point) {
-            return new Collision { gameObject = other.gameObject, transform = other.transform, collider = other, rigidbody = other.attachedRigidbody, contacts = new[] { new ContactPoint { point = point } } };
+            return new Collision { gameObject = other.gameObject, transform = other.transform, collider = other, contacts = new[] { new ContactPoint { point = point } } };
         }
     }
 }

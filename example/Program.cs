@@ -125,6 +125,30 @@ namespace SytaVexHost
             return utils;
         }
 
+        /// <summary>Requests an ad and runs frames until Utils hands the answer over; false when none came.</summary>
+        public static bool RequestAd(SytaVex.GameUtils.Utils utils, out AdJson answer)
+        {
+            AdJson received = null;
+            bool answered = false;
+            utils.RequestAd(ad => { received = ad; answered = true; });
+            for (int i = 0; i < 500 && !answered; i++)
+            {
+                Thread.Sleep(10);
+                Engine.Step(FRAME);
+            }
+            answer = received;
+            return answered;
+        }
+
+        /// <summary>Waits up to 5 s for the server to have received that many queries.</summary>
+        public static void WaitForQueries(AdServer server, int count)
+        {
+            for (int i = 0; i < 500 && server.Queries.Count < count; i++)
+            {
+                Thread.Sleep(10);
+            }
+        }
+
         static int RunAd()
         {
             using (AdServer server = new AdServer(3000))
@@ -134,26 +158,15 @@ namespace SytaVexHost
                 Ads ads = utils.ads;
                 Engine.Step(FRAME);
 
-                bool answered = false;
-                utils.RequestAd(ad => {
-                    answered = true;
-                    ads.ad = ad;
-                    Console.WriteLine(ad == null ? "No ad" : "Ad: " + ad.name + " (game " + ad.game_id + ", video " + ad.video_id + ") " + ad.link);
-                });
-                for (int i = 0; i < 500 && !answered; i++)
-                {
-                    Thread.Sleep(10);
-                    Engine.Step(FRAME);
-                }
-                if (ads.ad != null)
+                RequestAd(utils, out ads.ad);
+                AdJson ad = ads.ad;
+                Console.WriteLine(ad == null ? "No ad" : "Ad: " + ad.name + " (game " + ad.game_id + ", video " + ad.video_id + ") " + ad.link);
+                if (ad != null)
                 {
                     utils.DisplayAd();
                     utils.ClickAd();
                 }
-                for (int i = 0; i < 500 && server.Queries.Count < 3; i++)
-                {
-                    Thread.Sleep(10);
-                }
+                WaitForQueries(server, 3);
                 Console.WriteLine("Server received:");
                 lock (server.Queries)
                 {

@@ -1,4 +1,3 @@
-using System.Threading;
 using AdServerStandIn;
 using SytaVex.GameUtils;
 using SytaVexHost;
@@ -12,15 +11,7 @@ namespace SytaVex.Tests
     {
         static AdJson Request(GameUtils.Utils utils)
         {
-            AdJson answer = null;
-            bool answered = false;
-            utils.RequestAd(ad => { answer = ad; answered = true; });
-            for (int i = 0; i < 500 && !answered; i++)
-            {
-                Thread.Sleep(10);
-                Engine.Step(Program.FRAME);
-            }
-            Assert.True(answered);
+            Assert.True(Program.RequestAd(utils, out AdJson answer));
             return answer;
         }
 
@@ -51,10 +42,7 @@ namespace SytaVex.Tests
                 utils.ads.ad = Request(utils);
                 utils.DisplayAd();
                 utils.ClickAd();
-                for (int i = 0; i < 500 && server.Queries.Count < 3; i++)
-                {
-                    Thread.Sleep(10);
-                }
+                Program.WaitForQueries(server, 3);
                 AdJson ad = utils.ads.ad;
                 string[] expected = {
                     "platform=0", "current_game_key=sytavex", "device_key=" + SystemInfo.deviceUniqueIdentifier,

@@ -12,8 +12,6 @@ namespace SytaVex.Tests
     /// <summary>One test per job of the design, through the scene that the host builds.</summary>
     public class JobTests
     {
-        static readonly Vector3 Center = new Vector3(15, 0.1f, 15);
-
         static int Count(LevelJson level, string kinds)
         {
             return level.grid.Sum(row => row.Count(c => kinds.Contains(c)));
@@ -66,7 +64,7 @@ namespace SytaVex.Tests
         {
             GameScene scene = Round.Playing(3);
             scene.player.projectilSize = 0.5f;
-            Round.DriveToward(scene, Center);
+            Round.DriveToward(scene, Round.Center);
             Assert.True(Round.Until(() => scene.game.GetBalls().Any(b => b.player == scene.player), 1));
             Ball ball = scene.game.GetBalls().First(b => b.player == scene.player);
             Round.Run(0.35f);
@@ -84,7 +82,7 @@ namespace SytaVex.Tests
 
             scene.player.nbAmmo = 0;
             Vector3 start = scene.player.transform.position;
-            Round.DriveToward(scene, Center);
+            Round.DriveToward(scene, Round.Center);
             Round.Run(0.5f);
             Assert.Equal(0, scene.player.nbAmmo);
             Assert.InRange(Vector3.Distance(start, scene.player.transform.position), 2.2f, 2.3f);

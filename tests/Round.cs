@@ -15,6 +15,9 @@ namespace SytaVex.Tests
     {
         public static StringWriter Log;
 
+        /// <summary>The middle of level 1's floor.</summary>
+        public static readonly Vector3 Center = new Vector3(15, 0.1f, 15);
+
         public static GameScene Start(int seed, int level = 1, Action saved = null)
         {
             Engine.Reset();
@@ -63,7 +66,7 @@ namespace SytaVex.Tests
         public static bool HitWithBall(GameScene scene, APlayer target)
         {
             float hp = target.hp;
-            DriveToward(scene, new Vector3(15, 0.1f, 15));
+            DriveToward(scene, Center);
             bool hit = Until(() => {
                 float angle = scene.player.angle * Mathf.Deg2Rad;
                 target.transform.position = scene.player.transform.position + new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle)) * 3;

@@ -168,8 +168,8 @@ namespace SytaVexHost
             List<GameObject> roots = new List<GameObject>();
 
             GameObject camObject = Make("Main Camera");
-            camObject.transform.position = new Vector3(0, 20, -12);
-            camObject.transform.rotation = Quaternion.Euler(60, 0, 0);
+            camObject.transform.position = new Vector3(0, 20, 12);
+            camObject.transform.rotation = Quaternion.Euler(60, 180, 0);
             Camera camera = camObject.AddComponent<Camera>();
             camera.orthographicSize = 12;
             scene.cam = camObject.AddComponent<CameraScript>();

@@ -51,9 +51,11 @@ namespace SytaVex.Tests
                 lock (server.Queries)
                 {
                     Assert.Equal(3, server.Queries.Count);
-                    Assert.StartsWith("/v1/ads/display?", server.Queries[1]);
-                    Assert.StartsWith("/v1/ads/click?", server.Queries[2]);
-                    Assert.All(server.Queries.GetRange(1, 2), q => Assert.All(expected, e => Assert.Contains(e, q)));
+                    foreach (string path in new[] { "/v1/ads/display?", "/v1/ads/click?" })
+                    {
+                        string query = Assert.Single(server.Queries, q => q.StartsWith(path));
+                        Assert.All(expected, e => Assert.Contains(e, query));
+                    }
                 }
             }
         }

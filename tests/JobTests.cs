@@ -51,7 +51,7 @@ namespace SytaVex.Tests
             Assert.InRange(moved.z, -3.1f, -2.8f);
             Assert.InRange(moved.x, -0.01f, 0.01f);
             Assert.Equal(180, scene.player.transform.eulerAngles.y, 1);
-            Assert.True(Vector3.Distance(scene.cam.transform.position, scene.player.transform.position + new Vector3(0, 20, -12)) < 0.1f);
+            Assert.True(Vector3.Distance(scene.cam.transform.position, scene.player.transform.position + new Vector3(0, 20, 12)) < 0.1f);
 
             SpriteRenderer arrow = scene.player.GetComponentsInChildren<SpriteRenderer>().First(r => r.name.StartsWith("TargetArrow"));
             APlayer closest = scene.game.GetClosestPlayer(scene.player.transform.position);

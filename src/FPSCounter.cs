@@ -21,7 +21,7 @@ public class FPSCounter : MonoBehaviour
             // Capture frame-per-second
             int lastFrameCount = Time.frameCount;
             float lastTime = Time.realtimeSinceStartup;
-            yield return new WaitForSeconds(frequency);
+            yield return new WaitForSecondsRealtime(frequency);
             float timeSpan = Time.realtimeSinceStartup - lastTime;
             int frameCount = Time.frameCount - lastFrameCount;
 		

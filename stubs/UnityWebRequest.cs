@@ -9,7 +9,9 @@ namespace UnityEngine.Networking
         public string text { get; internal set; } = "";
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
+
+    public class UnityWebRequest : System.IDisposable
     {
         static readonly HttpClient client = new HttpClient();
 
@@ -30,7 +32,8 @@ namespace UnityEngine.Networking
         }
 
         // Starts the GET in the background; isDone turns true once it has ended.
-        public UnityWebRequest SendWebRequest() {
+        public UnityWebRequestAsyncOperation SendWebRequest() {
+            var operation = new UnityWebRequestAsyncOperation();
             Task.Run(async () => {
                 try {
                     using (HttpResponseMessage response = await client.GetAsync(url)) {
@@ -41,8 +44,12 @@ namespace UnityEngine.Networking
                     isNetworkError = true;
                 }
                 done = true;
+                operation.Complete();
             });
-            return this;
+            return operation;
         }
+
+        // Holds nothing native to release here.
+        public void Dispose() { }
     }
 }

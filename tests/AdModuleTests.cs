@@ -1,3 +1,6 @@
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using AdServerStandIn;
 using SytaVex.GameUtils;
 using SytaVexHost;
@@ -57,6 +60,30 @@ namespace SytaVex.Tests
                         Assert.All(expected, e => Assert.Contains(e, query));
                     }
                 }
+            }
+        }
+
+        [Fact]
+        public void AnAnswerThatIsNotJsonDoesNotBlockTheNextRequest()
+        {
+            Engine.Reset();
+            using (HttpListener server = new HttpListener())
+            {
+                server.Prefixes.Add("http://localhost:3000/");
+                server.Start();
+                Task.Run(() => {
+                    foreach (string body in new[] { "not json", "{\"data\": null}" })
+                    {
+                        HttpListenerContext ctx = server.GetContext();
+                        byte[] bytes = Encoding.UTF8.GetBytes(body);
+                        ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                        ctx.Response.Close();
+                    }
+                });
+                GameUtils.Utils utils = Program.BuildAdModule();
+                Assert.False(Program.RequestAd(utils, out AdJson ignored));
+                Assert.True(Program.RequestAd(utils, out AdJson ad));
+                Assert.Null(ad);
             }
         }
 

@@ -36,6 +36,16 @@ namespace SytaVex.Tests
             Assert.True(scene.touch8.gameObject.activeSelf);
             Round.Run(2.1f);
             Assert.False(scene.touch8.gameObject.activeSelf);
+
+            // A new start while the last one's chunks and late opponents are still there.
+            scene = Round.Start(1);
+            Round.Run(0.5f);
+            scene.game.map.Reset();
+            Assert.True(Round.Until(() => scene.game.status == Game.Status.Playing, 5));
+            players = scene.game.GetPlayers();
+            Assert.Equal(10, players.Length);
+            Assert.Equal(10, players.Select(p => (p.transform.position.x, p.transform.position.z)).Distinct().Count());
+            Assert.Equal(Count(level, "fF"), scene.game.GetMapChunk().Length);
         }
 
         [Fact]
@@ -106,6 +116,7 @@ namespace SytaVex.Tests
             ias[1].transform.position = start + new Vector3(0.9f, 0, 0);
             Round.Run(Program.FRAME);
             Assert.Contains("[Haptic] Warning", Round.Log.ToString());
+            Assert.Equal(APlayer.EStatus.Stun, scene.player.Status);
             Round.Run(0.5f);
             Assert.Equal(start.x - 0.675f, scene.player.transform.position.x, 2);
             Assert.Equal(APlayer.EStatus.Reload, scene.player.Status);

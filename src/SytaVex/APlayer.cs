@@ -242,7 +242,7 @@ namespace SytaVex {
 
                 }
                 
-                reloadAura.SetActive(false);
+                reloadAura.SetActive(Status == EStatus.Reload);
                 // materials[1] is the tinted body material. Reading .materials gives per-renderer
                 // instances, so the tint does not leak to other players.
                 mesh = _player.transform.Find("Group 1").GetComponent<MeshRenderer>();
@@ -272,7 +272,8 @@ namespace SytaVex {
 
         private void FixedUpdate() {
             // Cleared every physics step, and Move sets it again. If the flag is still false in
-            // LateUpdate, the player had no input and switches to reloading.
+            // LateUpdate, the player had no input and switches to reloading, unless a knock-back
+            // stun is still running.
             _isMoving = false;
         }
 
@@ -298,7 +299,7 @@ namespace SytaVex {
         }
 
         protected virtual void LateUpdate() {
-            if ( !_isMoving ) {
+            if ( !_isMoving && Status != EStatus.Stun ) {
                 Status = EStatus.Reload;
             }
         }
@@ -421,7 +422,7 @@ namespace SytaVex {
         }
 
         protected virtual void OnCollisionEnter(Collision collision) {
-            if ( collision.gameObject.tag == "Ball" ) {
+            if ( collision.gameObject.tag == "Ball" && hp >= 1 ) {
                 var hit = Instantiate(HIT_PARTICAL, game.transform);
                 hit.transform.position = collision.contacts[0].point;
                 

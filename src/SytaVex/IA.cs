@@ -285,6 +285,7 @@ namespace SytaVex
                 Vector3 targetPos = target.transform.position;
 
                 _destination = target.transform.position;
+                _positionCheckCol = false;
 
                 // Reuses the ground check, so a target standing off the grid is not chased.
                 if (CheckDestination() && !targetPos.Equals(Vector3.zero))

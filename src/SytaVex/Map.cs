@@ -821,7 +821,8 @@ namespace SytaVex
         void Clean()
         {
             // Destroy takes effect at the end of the frame, so old objects can still show up in
-            // game queries during the rest of this frame.
+            // game queries during the rest of this frame. Chunks are deactivated at once, so the
+            // spawn that follows picks only new ones.
             IA[] allIas = game.GetIas();
             foreach (IA ia in allIas)
             {
@@ -837,6 +838,7 @@ namespace SytaVex
             MapChunk[] allmapChunk = game.GetMapChunk();
             foreach (MapChunk mapChunk in allmapChunk)
             {
+                mapChunk.gameObject.SetActive(false);
                 Destroy(mapChunk.gameObject);
             }
         }
@@ -846,6 +848,8 @@ namespace SytaVex
             // Must be zeroed before spawning, because InitPlayerPosition increments it and also
             // uses it to pick colours.
             _nbPlayerInTheGame = 0;
+            // Opponents still due from an earlier Reset would push the count past nbPlayers.
+            CancelInvoke("AddIA");
 
             // Clean the old game
             Clean();

@@ -107,7 +107,7 @@ namespace UnityEngine
                 return false;
             }
             r.frame = frame;
-            r.wake = r.e.Current is WaitForSeconds w ? now + w.seconds : now;
+            r.wake = r.e.Current is WaitForSeconds w ? now + w.seconds : r.e.Current is WaitForSecondsRealtime rt ? now + rt.seconds : now;
             return true;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: time, log, device, JSON, saved data, resources, rendering, scenes and UI.
+// Stand-in for the Unity engine: time, async operations, log, device, JSON, saved data, resources, rendering, scenes and UI.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +9,24 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
+    public class AsyncOperation
+    {
+        Action<AsyncOperation> handlers;
+        bool ended;
+
+        // A handler added after the end runs at once, as in the engine.
+        public event Action<AsyncOperation> completed {
+            add { lock (this) { if (!ended) { handlers += value; return; } } value(this); }
+            remove { lock (this) handlers -= value; }
+        }
+
+        internal void Complete() {
+            Action<AsyncOperation> run;
+            lock (this) { ended = true; run = handlers; }
+            run?.Invoke(this);
+        }
+    }
+
     public static class Time
     {
         public static float deltaTime { get { return Engine.dt; } }

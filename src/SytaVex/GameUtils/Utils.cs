@@ -51,6 +51,7 @@ namespace SytaVex.GameUtils
                 OnComplete action = kv.Value;
                 if (request.isDone)
                 {
+                    _requests.Remove(request);
                     if(!request.isNetworkError && !request.isHttpError)
                     {
                         action(JsonToObject<AdJson>(request.downloadHandler.text));
@@ -60,7 +61,7 @@ namespace SytaVex.GameUtils
                         action(null);
 						Debug.Log("DOWN LOAD ERROR"+request.downloadHandler.text);
                     }
-                    _requests.Remove(request);
+                    request.Dispose();
                     return;
                 }
             }
@@ -103,12 +104,12 @@ namespace SytaVex.GameUtils
 		{
 			Debug.Log("DisplayAd");
 			UnityWebRequest request = UnityWebRequest.Get(GetUrl("display"));
-			request.SendWebRequest();
+			request.SendWebRequest().completed += operation => request.Dispose();
 		}
         public void ClickAd(){
 			Debug.Log("ClickAd");
 			UnityWebRequest request = UnityWebRequest.Get(GetUrl("click"));
-            request.SendWebRequest();
+            request.SendWebRequest().completed += operation => request.Dispose();
         }
 	}
 }

@@ -457,10 +457,10 @@ namespace SytaVex {
                 // of the pair spawn the shared spark, placed midway between them. Equal names
                 // spawn none.
                 if(name.CompareTo(collision.gameObject.GetComponent<APlayer>().name) > 0){
-                    var hitt = Instantiate(COLLITION_PARTICAL, transform);
-                    Vector3 tmpPoss = (collision.transform.position + transform.position) / 2;
-                    tmpPoss.y = collision.contacts[0].point.y;
-                    hitt.transform.position = tmpPoss;
+                    var spark = Instantiate(COLLITION_PARTICAL, transform);
+                    Vector3 sparkPosition = (collision.transform.position + transform.position) / 2;
+                    sparkPosition.y = collision.contacts[0].point.y;
+                    spark.transform.position = sparkPosition;
                 }
 
                 // The position is pushed away from the contact point by 1.5× the offset, keeping

@@ -958,18 +958,18 @@ namespace SytaVex
 
         void AddIA()
         {
-            GameObject ia = Instantiate(IA, transform);
+            GameObject iaObject = Instantiate(IA, transform);
 
-            IA iaa = ia.GetComponent<IA>();
-            iaa.game = game;
-            iaa.name = PSEUDOS[UnityEngine.Random.Range(0, PSEUDOS.Length)];
+            IA ia = iaObject.GetComponent<IA>();
+            ia.game = game;
+            ia.name = PSEUDOS[UnityEngine.Random.Range(0, PSEUDOS.Length)];
             // Loads a random flag from "Flags/1" to "Flags/111"; the upper bound is exclusive.
-            iaa.flag = Resources.Load<Sprite>("Flags/" + UnityEngine.Random.Range(1, 112));
+            ia.flag = Resources.Load<Sprite>("Flags/" + UnityEngine.Random.Range(1, 112));
 
             // The ID is the player count at the time of spawning.
-            iaa.ID = game.GetPlayers().Length;
+            ia.ID = game.GetPlayers().Length;
 
-            InitPlayerPosition(iaa);
+            InitPlayerPosition(ia);
         }
 
 

@@ -95,7 +95,7 @@ namespace SytaVex
                         ratio = 0.2f;
                     }
 
-                    Color color = new Color(1f, 1f, 1f, ratio); ;
+                    Color color = new Color(1f, 1f, 1f, ratio);
 
                     targetArrow.color = color;
                 }

@@ -880,7 +880,7 @@ namespace SytaVex
                 }
                 else
                 {
-                    Invoke("AddIA", UnityEngine.Random.Range(0f, 2f));
+                    Invoke("AddIA", UnityEngine.Random.Range(0f, Game.MAXIMUM_WAITING_PLAYER_TIME));
                 }
             }
         }
